@@ -1,0 +1,44 @@
+using System.IO;
+using Unity.IO.Compression;
+using System.Text;
+using UnityEngine;
+using System;
+
+public static  class ServerExtensions  {
+
+	static public string Base64AndGZipDecompress(this string str)
+	{
+		string json_str = UnZip (System.Convert.FromBase64String (str));
+		if (string.IsNullOrEmpty (json_str)) {
+			json_str = "";
+		}
+		return json_str;
+	}
+
+	static public string UnZip(byte[] value)
+	{
+		byte[] outValue =value;
+	
+		MemoryStream minMs = new MemoryStream(outValue);
+		GZipStream inGZip = new GZipStream(minMs, CompressionMode.Decompress);
+	
+		outValue = new byte[128*1024];
+
+		int readLen=0;
+		StringBuilder output = new StringBuilder();
+		do {
+			readLen=inGZip.Read (outValue, 0, outValue.Length);
+			for (int i=0;i<readLen;i++)
+			{
+				output.Append ((char)outValue [i]);
+			}
+		} while(readLen > 0);
+		
+		inGZip.Close();
+		minMs.Close();
+		inGZip.Dispose();
+		minMs.Dispose();
+		Debug.Log (output);
+		return output.ToString ();
+	}
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Base calls keep entries set up on the EventTrigger firing. Drags are ignored until Init calls
+/// SetScrollView.
+/// </summary>
+public class UDragEnhanceView : EventTrigger
+{
+	private EnhanceScrollView enhanceScrollView;
+	public void SetScrollView(EnhanceScrollView view)
+	{
+		enhanceScrollView = view;
+	}
+
+	public override void OnBeginDrag(PointerEventData eventData)
+	{
+		base.OnBeginDrag( eventData );
+	}
+	public override void OnDrag(PointerEventData eventData)
+	{
+		base.OnDrag( eventData );
+		if (enhanceScrollView != null)
+		{
+			enhanceScrollView.OnDragEnhanceViewMove(eventData.delta);
+		}
+	}
+	public override void OnEndDrag(PointerEventData eventData)
+	{
+		base.OnEndDrag( eventData );
+		if (enhanceScrollView != null)
+		{
+			enhanceScrollView.OnDragEnhanceViewEnd();
+		}
+	}
+}
