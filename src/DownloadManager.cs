@@ -115,6 +115,8 @@ public class DownloadManager : MonoBehaviour {
 
     public void StartDownload()
     {
+        // Downloaders report back through Loom, which must be started on the main thread.
+        Loom.Initialize();
         IsDownloading = true;
         if (m_DownloadQuene.Count > 0)
             m_DownloadQuene[0].Start(() => OnStepComplete());

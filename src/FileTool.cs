@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine;
 using System.IO;
-using Game;
 
 /// <summary>
 /// Static byte-level file helpers. Failures are mostly logged through Unity and reported as false
@@ -149,8 +148,8 @@ public class FileTool
             byte[] data = FileTool.LoadFile(from);
             if (data != null)
             {
-                // SaveFile's result is ignored, so a failed write still returns true.
-                FileTool.SaveFile(data, to);
+                // A failed write is reported as false.
+                return FileTool.SaveFile(data, to);
 
             }
             else

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using System;
+using Newtonsoft.Json;
 
 using UnityEngine;
 
@@ -49,8 +50,31 @@ public class HttpManager : MonoSingleton<HttpManager>{
     {
 
         int requestQueueNum = request_actions.Count;
-        
-        yield break;
+        HttpRequest request = request_actions.Peek();
+        WWW www;
+        do
+        {
+            www = c.sendType == ServerCommand.SendType.Post
+                ? new WWW(c.url, Encoding.UTF8.GetBytes(c.param))
+                : new WWW(c.url + c.param);
+            yield return www;
+        } while (www.error != null && request.retryTime-- > 0);
+
+        if (www.error != null)
+        {
+            callback(Server_Error_Code.TimeOut, 0, null);
+        }
+        else
+        {
+            string json_str = www.text;
+            Result<T> result = JsonConvert.DeserializeObject<Result<T>>(json_str);
+            T data = result.gzip == 1
+                ? JsonConvert.DeserializeObject<T>(JsonConvert.DeserializeObject<ResultString>(json_str).result.Base64AndGZipDecompress())
+                : JsonConvert.DeserializeObject<ResultSingle<T>>(json_str).result;
+            LogResponce(c, json_str);
+            callback(result.errcode, result.errtype, data);
+        }
+        ContinueRequestActions();
     }
 
 

@@ -7,14 +7,15 @@ public class IZipHelper
 {
 	public static int cProgress = 0;
 
-	public static void compressDir(string sourceDir, int levelOfCompression, string zipArchive, bool includeRoot = false)
+	public static void compressDir(string sourceDir, int levelOfCompression, string zipArchive, bool includeRoot = false, bool append = false)
 	{
 		var dir = sourceDir.Replace("\\", "/");
 
 		if (Directory.Exists(dir))
 		{
-			// Each file is appended to the archive, so an old file must be removed first.
-			if (File.Exists(zipArchive)) File.Delete(zipArchive);
+			// Each file is appended to the archive, so an old file must be removed first, unless
+			// this folder is added to an archive being built.
+			if (!append && File.Exists(zipArchive)) File.Delete(zipArchive);
 
 			var temp = dir.Split('/');
 			var dirName = temp[temp.Length - 1];
@@ -56,9 +57,8 @@ public class IZipHelper
 	{
 		var sourceDirs = new List<string>(sourceList);
 		var count = sourceDirs.Count;
-		// compressDir deletes the archive on every call, so with several sources only the last
-		// folder survives.
-		for (var i = 0; i < count; ++i) compressDir(sourceDirs[i], compressionLevel, zipFilePath, true);
+		// Only the first folder starts a new archive; the others are appended to it.
+		for (var i = 0; i < count; ++i) compressDir(sourceDirs[i], compressionLevel, zipFilePath, true, i > 0);
 		return true;
 	}
 

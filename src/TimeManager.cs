@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.Remoting.Messaging;
-using Game.Good;
 using UnityEngine;
-using Game;
-using N_Message_Item.Mail;
 
 /// <summary>
 /// 时区问题需要严格处理

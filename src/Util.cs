@@ -209,9 +209,8 @@ public static class Util
                 items.Add(int.Parse(itemData));
             }
 
-            // Keys are positions in the ';'-split list, not the number before ':'; entries that
-            // are skipped leave gaps. int.Parse throws on a bad number.
-            rewardDic.Add(i, items);
+            // Keys are the number before ':'. int.Parse throws on a bad number.
+            rewardDic.Add(int.Parse(currency[0]), items);
         }
 
         return rewardDic;
