@@ -83,7 +83,8 @@ public class ZipHelper  {
             using (ZipOutputStream zipStream = new ZipOutputStream (File.Create (zipFilePath))) {
                 //定义压缩包的属性
                 zipStream.Password = password;
-                zipStream.SetComment (comment);
+                // SharpZipLib 1.4 rejects a null comment, so no comment is written as an empty one.
+                zipStream.SetComment (comment ?? "");
                 zipStream.SetLevel (compressionLevel);
                 //压缩文件
                 foreach (string item in source.Keys) {
