@@ -153,7 +153,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { EngineHost.s_Coroutines.RemoveAll(c => c.m_Owner == this); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform m_Parent;
         [NonSerialized] internal List<Transform> m_Children = new List<Transform>();
@@ -163,7 +163,6 @@ namespace UnityEngine
         public Transform parent { get { return m_Parent; } set { SetParent(value); } }
         public int childCount { get { return m_Children.Count; } }
         public Transform GetChild(int index) { return m_Children[index]; }
-        public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
 
         public Vector3 lossyScale
         {
@@ -191,9 +190,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
-        public Transform Find(string n) { return m_Children.FirstOrDefault(c => c.name == n); }
     }
 
     /// <summary>Every GameObject's transform; the pivot is its centre.</summary>
