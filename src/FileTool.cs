@@ -187,6 +187,7 @@ public class FileTool
                 exclude_file_extension.Add(".DS_Store");
             }
             //create dest file
+            CreateFolder(dest_root_dir);
             string[] directorys = Directory.GetDirectories(source_root_dir, "*.*", System.IO.SearchOption.AllDirectories);
             foreach (string floder in directorys)
             {

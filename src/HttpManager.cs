@@ -67,12 +67,29 @@ public class HttpManager : MonoSingleton<HttpManager>{
         else
         {
             string json_str = www.text;
-            Result<T> result = JsonConvert.DeserializeObject<Result<T>>(json_str);
-            T data = result.gzip == 1
-                ? JsonConvert.DeserializeObject<T>(JsonConvert.DeserializeObject<ResultString>(json_str).result.Base64AndGZipDecompress())
-                : JsonConvert.DeserializeObject<ResultSingle<T>>(json_str).result;
-            LogResponce(c, json_str);
-            callback(result.errcode, result.errtype, data);
+            Result<T> result = null;
+            T data = null;
+            try
+            {
+                result = JsonConvert.DeserializeObject<Result<T>>(json_str);
+                data = result.gzip == 1
+                    ? JsonConvert.DeserializeObject<T>(JsonConvert.DeserializeObject<ResultString>(json_str).result.Base64AndGZipDecompress())
+                    : JsonConvert.DeserializeObject<ResultSingle<T>>(json_str).result;
+            }
+            catch (Exception)
+            {
+                result = null;
+            }
+            // A reply that is not JSON (an error page, an empty body) is answered as a data error.
+            if (result == null)
+            {
+                callback(Server_Error_Code.DataError, 0, null);
+            }
+            else
+            {
+                LogResponce(c, json_str);
+                callback(result.errcode, result.errtype, data);
+            }
         }
         ContinueRequestActions();
     }

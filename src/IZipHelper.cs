@@ -30,8 +30,8 @@ public class IZipHelper
 				// Paths are made relative to the source folder's name; with includeRoot false that
 				// leading folder is stripped again, e.g. "Data/a/b.txt" becomes "a/b.txt".
 				var pathInZip = fullPath.Replace(dir, dirName).Replace("\\", "/");
-				if (!includeRoot)
-					pathInZip = pathInZip.Replace(rootName + "/", "");
+				if (!includeRoot && pathInZip.StartsWith(rootName + "/"))
+					pathInZip = pathInZip.Substring(rootName.Length + 1);
 
 				//DS_Store，manifest，meta 文件直接排除掉
 				if (pathInZip.EndsWith(".DS_Store") || pathInZip.EndsWith(".manifest") || pathInZip.EndsWith(".meta"))
@@ -57,8 +57,9 @@ public class IZipHelper
 	{
 		var sourceDirs = new List<string>(sourceList);
 		var count = sourceDirs.Count;
-		// Only the first folder starts a new archive; the others are appended to it.
-		for (var i = 0; i < count; ++i) compressDir(sourceDirs[i], compressionLevel, zipFilePath, true, i > 0);
+		// An old archive is removed once; every folder is then appended to the new one.
+		if (File.Exists(zipFilePath)) File.Delete(zipFilePath);
+		for (var i = 0; i < count; ++i) compressDir(sourceDirs[i], compressionLevel, zipFilePath, true, true);
 		return true;
 	}
 

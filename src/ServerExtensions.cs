@@ -25,20 +25,18 @@ public static  class ServerExtensions  {
 		outValue = new byte[128*1024];
 
 		int readLen=0;
-		StringBuilder output = new StringBuilder();
+		MemoryStream output = new MemoryStream();
 		do {
 			readLen=inGZip.Read (outValue, 0, outValue.Length);
-			for (int i=0;i<readLen;i++)
-			{
-				output.Append ((char)outValue [i]);
-			}
+			output.Write (outValue, 0, readLen);
 		} while(readLen > 0);
 		
 		inGZip.Close();
 		minMs.Close();
 		inGZip.Dispose();
 		minMs.Dispose();
-		Debug.Log (output);
-		return output.ToString ();
+		string text = Encoding.UTF8.GetString (output.ToArray ());
+		Debug.Log (text);
+		return text;
 	}
 }

@@ -448,10 +448,11 @@ public class SuperList : MonoBehaviour
         // Content shorter than the viewport stays at offset 0.
         if (m_ContentRect.sizeDelta.y > listContainerH) listH = m_ContentRect.sizeDelta.y - listContainerH;
         float diff = 0f;
-        // Starts the pool at the entry this many places before the end, where this many is the
-        // number of lines that fit in the viewport; the result is clamped at 0.
-        int index = m_ListData.Count - GetMaxShowingNum();
+        // Starts the pool at the first entry of the first line shown at that offset, as OnMove
+        // computes it, and records it so the next scroll recycles from there.
+        int index = (int) (listH / (m_ItemSize.y + m_LineSpace)) * m_OneLineNum;
         if (index < 0) index = 0;
+        m_LastMinIndex = index;
 
         m_ContentRect.anchoredPosition = new Vector2(diff, listH);
         for (int i = 0; i < m_ItemObjs.Count; i++)

@@ -443,7 +443,7 @@ public static class Util
 
     public static bool IsPhoneNumber(string phoneNumber)
     {
-        return Regex.IsMatch(phoneNumber, @"^(13[0-9]|14[579]|15[0-3,5-9]|16[6]|17[0135678]|18[0-9]|19[89])\d{8}$");
+        return Regex.IsMatch(phoneNumber, @"^(13[0-9]|14[579]|15[0-35-9]|16[6]|17[0135678]|18[0-9]|19[89])\d{8}$");
     }
 
     public static System.Collections.IEnumerator CapturePanelImageCoroutine(

@@ -36,6 +36,7 @@ public class ZipHelper  {
                         Directory.CreateDirectory (fileName);
                         continue;
                     }
+                    Directory.CreateDirectory (Path.GetDirectoryName (fileName));
                     fs = File.Create (fileName);
                     int size = BufferSize;
                     byte[] data = new byte[size];

@@ -67,6 +67,9 @@ public class FileTests : EngineTest
         Assert.True(FileTool.CopyAllInFolder(src, Folder + "/dst", exclude));
         Assert.Equal(new[] { "a.txt=a", "empty/keep.txt=k", "sub/b.txt=b" }, Tree(Folder + "/dst"));
         Assert.False(FileTool.CopyAllInFolder(Folder + "/nowhere", Folder + "/dst2"));
+        // A folder of files alone goes into a destination that does not exist yet.
+        Assert.True(FileTool.CopyAllInFolder(src + "/sub", Folder + "/new/sub"));
+        Assert.Equal(new[] { "b.txt=b", "c.png=c" }, Tree(Folder + "/new/sub"));
     }
 
     [Fact]
@@ -131,7 +134,7 @@ public class FileTests : EngineTest
         var ms = new MemoryStream();
         using (var zip = new ZipOutputStream(ms))
         {
-            foreach (var name in new[] { "../escaped.txt", "fine.txt" })
+            foreach (var name in new[] { "../escaped.txt", "fine.txt", "sub/x.txt" })
             {
                 zip.PutNextEntry(new ZipEntry(name));
                 zip.Write(Encoding.ASCII.GetBytes(name), 0, name.Length);
@@ -139,6 +142,7 @@ public class FileTests : EngineTest
         }
         Assert.True(ZipHelper.UnPack(Folder + "/evil/in", ms.ToArray()));
         Assert.True(File.Exists(Folder + "/evil/in/fine.txt"));
+        Assert.True(File.Exists(Folder + "/evil/in/sub/x.txt"));
         Assert.False(File.Exists(Folder + "/evil/escaped.txt"));
     }
 
@@ -146,7 +150,7 @@ public class FileTests : EngineTest
     public void IZipHelper_PacksSeveralFoldersUnderTheirNames_AndUnpacksBytesOrFile()
     {
         Make("A/one.txt", "1");
-        Make("A/deep/two.txt", "2");
+        Make("A/deepA/two.txt", "2");
         Make("A/one.txt.meta", "meta");
         Make("B/three.txt", "3");
         Make("B/.DS_Store", "mac");
@@ -154,14 +158,18 @@ public class FileTests : EngineTest
         Assert.True(IZipHelper.Pack(new[] { Folder + "/A", Folder + "/B" }, zip));
 
         Assert.True(IZipHelper.UnPack(Folder + "/fromBytes", File.ReadAllBytes(zip)));
-        var expected = new[] { "A/deep/two.txt=2", "A/one.txt=1", "B/three.txt=3" };
+        var expected = new[] { "A/deepA/two.txt=2", "A/one.txt=1", "B/three.txt=3" };
         Assert.Equal(expected, Tree(Folder + "/fromBytes"));
         Assert.True(IZipHelper.UnPackFile(Folder + "/fromFile", zip));
         Assert.Equal(expected, Tree(Folder + "/fromFile"));
 
         IZipHelper.compressDir(Folder + "/A", 5, Folder + "/a.zip");
         Assert.True(IZipHelper.UnPackFile(Folder + "/flat", Folder + "/a.zip"));
-        Assert.Equal(new[] { "deep/two.txt=2", "one.txt=1" }, Tree(Folder + "/flat"));
+        Assert.Equal(new[] { "deepA/two.txt=2", "one.txt=1" }, Tree(Folder + "/flat"));
+        // Packing over an old archive starts anew, even when the first folder is missing.
+        Assert.True(IZipHelper.Pack(new[] { Folder + "/none", Folder + "/B" }, zip));
+        Assert.True(IZipHelper.UnPackFile(Folder + "/again", zip));
+        Assert.Equal(new[] { "B/three.txt=3" }, Tree(Folder + "/again"));
         Assert.False(IZipHelper.UnPackFile(Folder + "/bad", Folder + "/none.zip"));
     }
 }

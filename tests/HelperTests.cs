@@ -47,6 +47,7 @@ public class HelperTests : EngineTest
         Assert.True(Util.IsPhoneNumber("13812345678"));
         Assert.False(Util.IsPhoneNumber("12812345678"));
         Assert.False(Util.IsPhoneNumber("1381234567"));
+        Assert.False(Util.IsPhoneNumber("15,12345678"));
 
         Assert.Equal(new Vector2(1, -1), Util.GetDirVec2(new Vector3(0, 0, 0), new Vector3(2, -3, 0)));
         Assert.Equal(new Vector2(-1, 0), Util.GetDirVec2(new Vector3(1, 1, 0), new Vector3(0, 1, 0)));

@@ -109,7 +109,10 @@ public class ListTests : EngineTest
 
         list.MoveToBottom();
         Assert.Equal(500, content.anchoredPosition.y);
-        Assert.Equal(new[] { 37, 38, 39 }, ShownIndexes(content));
+        Assert.Equal(Enumerable.Range(25, 10), ShownIndexes(content));
+        content.localPosition = new Vector3(0, 400, 0);
+        list.GetComponent<ScrollRect>().onValueChanged.Invoke(Vector2.zero);
+        Assert.Equal(Enumerable.Range(20, 10), ShownIndexes(content));
     }
 
     [Fact]
@@ -254,5 +257,13 @@ public class ListTests : EngineTest
         Frames(15);
         Assert.Same(items[3], view.GetCurCenterItem());
         Assert.Equal(25f, items[3].transform.localPosition.x, 3);
+
+        // A press that does not move is no drag: the button's tween runs on.
+        view.OnBtnRightClick();
+        EngineHost.Pointer(new Vector3(150, 200, 0), true);
+        Frames(1);
+        EngineHost.Pointer(new Vector3(150, 200, 0), false);
+        Frames(2);
+        Assert.InRange(items[4].transform.localPosition.x, 25.01f, 34.99f);
     }
 }

@@ -92,11 +92,13 @@ public class NetworkTests : EngineTest
             ? new StreamReader(ctx.Request.InputStream).ReadToEnd()
             : ctx.Request.Url.Query.TrimStart('?');
         var args = query.Split('&').Select(p => p.Split('=')).ToDictionary(p => p[0], p => WebUtility.UrlDecode(p[1]));
+        if (args.ContainsKey("html")) return "<html>Service Unavailable</html>";
         var data = JsonConvert.SerializeObject(new EchoData { service = ctx.Request.HttpMethod, word = args["word"] });
         if (args.ContainsKey("zip"))
         {
             var ms = new MemoryStream();
-            using (var gz = new GZipStream(ms, CompressionMode.Compress)) gz.Write(Encoding.UTF8.GetBytes(data), 0, data.Length);
+            var bytes = Encoding.UTF8.GetBytes(data);
+            using (var gz = new GZipStream(ms, CompressionMode.Compress)) gz.Write(bytes, 0, bytes.Length);
             return "{\"errcode\":7,\"errtype\":2,\"gzip\":1,\"result\":\"" + Convert.ToBase64String(ms.ToArray()) + "\"}";
         }
         return "{\"errcode\":0,\"errtype\":0,\"gzip\":0,\"result\":" + data + "}";
@@ -117,13 +119,16 @@ public class NetworkTests : EngineTest
                 seenAtFirstReply = server.Requests.Count;
                 results.Add(code + "/" + type + "/" + data.service + "/" + data.word);
             });
-            ServerCommand.create(new Command(), ServerCommand.SendType.Post).addPostValue("word", "a b").addPostValue("zip", 1)
+            // A reply that is not JSON is a data error, and the queue goes on.
+            ServerCommand.create(new Command()).addPostValue("word", "x").addPostValue("html", 1)
+                .send<EchoData>((code, type, data) => results.Add(code + "/" + type + "/" + (data == null)));
+            ServerCommand.create(new Command(), ServerCommand.SendType.Post).addPostValue("word", "一帆 风顺").addPostValue("zip", 1)
                 .send<EchoData>((code, type, data) => results.Add(code + "/" + type + "/" + data.service + "/" + data.word));
-            Assert.True(EngineHost.RunUntil(() => results.Count == 2));
+            Assert.True(EngineHost.RunUntil(() => results.Count == 3));
             Frames(3);
 
             Assert.Equal(1, seenAtFirstReply);
-            Assert.Equal(new[] { "0/0/GET/马到成功", "7/2/POST/a b" }, results);
+            Assert.Equal(new[] { "0/0/GET/马到成功", "-2/0/True", "7/2/POST/一帆 风顺" }, results);
             Assert.Equal(1, over);
         }
     }
