@@ -398,7 +398,7 @@ public class SuperList : MonoBehaviour
     {
         // First visible index is whole lines scrolled times items per line; for example y 300 with
         // 100-high lines and 5 per line gives index 15.
-        int _minIndex = (int) (m_ContentRect.localPosition.y / (m_ItemRect.sizeDelta.y + m_LineSpace)) * m_OneLineNum;
+        int _minIndex = GetMinIndexAt(m_ContentRect.localPosition.y);
         int differ = 1;
         int itemIndex = 0;
         // Positions above the top or past the last entry are ignored, as are over-scroll bounces.
@@ -448,9 +448,9 @@ public class SuperList : MonoBehaviour
         // Content shorter than the viewport stays at offset 0.
         if (m_ContentRect.sizeDelta.y > listContainerH) listH = m_ContentRect.sizeDelta.y - listContainerH;
         float diff = 0f;
-        // Starts the pool at the first entry of the first line shown at that offset, as OnMove
-        // computes it, and records it so the next scroll recycles from there.
-        int index = (int) (listH / (m_ItemSize.y + m_LineSpace)) * m_OneLineNum;
+        // Starts the pool at the first entry of the first line shown at that offset, and records
+        // it so the next scroll recycles from there.
+        int index = GetMinIndexAt(listH);
         if (index < 0) index = 0;
         m_LastMinIndex = index;
 
@@ -463,14 +463,12 @@ public class SuperList : MonoBehaviour
         }
     }
 
-    private int GetMaxShowingNum()
+    /// <summary>
+    /// 滚动offsetY时首行的第一个index
+    /// </summary>
+    private int GetMinIndexAt(float offsetY)
     {
-        float listContainerH = (m_Scroll.transform as RectTransform).sizeDelta.y;
-        float num = listContainerH / (m_ItemSize.y + m_LineSpace);
-        // Rounds up, so a partly visible line counts; for example a height of 550 with 112 per
-        // line gives 5.
-        if (num - (int) num > 0) return ((int) num) + 1;
-        else return (int) num;
+        return (int) (offsetY / (m_ItemRect.sizeDelta.y + m_LineSpace)) * m_OneLineNum;
     }
 
     private void OnEnable()
