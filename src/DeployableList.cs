@@ -206,7 +206,11 @@ public class DeployableList : MonoBehaviour
             m_CurrentUnfoldItemIndex = -1;
             ReSetContentHeight();
 
-            sequence.Insert(0, ReSetParentItemPos(index + 1));
+            var reSetParentItemPosTween = ReSetParentItemPos(index + 1);
+            if (reSetParentItemPosTween != null)
+            {
+                sequence.Insert(0, reSetParentItemPosTween);
+            }
         }
         return sequence;
     }
@@ -482,7 +486,7 @@ public class DeployableList : MonoBehaviour
             m_ChildItemData.Add(index, new List<object>());
         }
         m_ChildItemData[index].Add(data);
-        RemoveChildObject();
+        PackUp();
     }
 
     /// <summary>插入下级Item数据</summary>
@@ -496,7 +500,7 @@ public class DeployableList : MonoBehaviour
             m_ChildItemData.Add(parentIndex, new List<object>());
         }
         m_ChildItemData[parentIndex].Insert(dataIndex, data);
-        RemoveChildObject();
+        PackUp();
     }
 
     /// <summary>清除下级Item的数据</summary>

@@ -24,10 +24,13 @@ public class DicViewItem : MonoBehaviour
     public void OnButtonClick()
     {
 
-        // Both lookups block until they return, and either one throws if its reply holds no data.
+        // Both lookups block until they return; an idiom either service does not know leaves the
+        // popup closed.
         var dg = SearchCommon.CYGS(text.text);
 
         var zd = SearchCommon.CYZD(text.text);
+        if (dg == null || zd == null)
+            return;
 
         pop.Content(dg, zd);
         pop.gameObject.SetActive(true);

@@ -53,7 +53,8 @@ public class DownloadManager : MonoBehaviour {
     {
         get
         {
-            if (m_DownloadInfo != null && m_DownloadInfo.Count > 0)
+            // Empty once the queue is done or stopped.
+            if (m_DownloadInfo != null && m_DownloadQuene != null && m_DownloadQuene.Count > 0)
             {
                 return m_DownloadInfo[m_DownloadInfo.Count - m_DownloadQuene.Count].name;
             }

@@ -14,6 +14,7 @@ public class Downloader  {
     Thread m_TimeOut;
     string m_DownloadURL;
     string m_SavePath;
+    string m_MD5;
 
     DateTime m_RemoteLastModified;
     DateTime m_LocalLastModified;
@@ -32,6 +33,7 @@ public class Downloader  {
     {
         m_DownloadURL = downloadURL;
         m_SavePath = savePath;
+        m_MD5 = md5;
         thread = new Thread (() =>{Download ();});
 
         m_TimeOut = new Thread(() => { TimeOutChecker(); });
@@ -191,6 +193,8 @@ public class Downloader  {
         if (length == m_SaveFileSize && !IsOutdated)
         {
             Debug.Log(m_SavePath+"已经下载");
+            if (!CheckMD5())
+                return;
             Loom.QueueOnMainThread(() =>
             {
                 onComplete();
@@ -223,15 +227,16 @@ public class Downloader  {
         req.AddRange((int)length,(int) m_SaveFileSize-1);
   
         req.Method = "GET";
-        WebResponse webRes =req.GetResponse();
-        inStream = webRes.GetResponseStream();
-        FileStream fw = new FileStream(m_SavePath, length>0?FileMode.Append:FileMode.Create,FileAccess.Write,FileShare.ReadWrite);
+        FileStream fw = null;
 
         int read = 0;
         byte[] downloadBuff = new byte[buffSize];
         long totalRead = length;
         try
         {
+            WebResponse webRes =req.GetResponse();
+            inStream = webRes.GetResponseStream();
+            fw = new FileStream(m_SavePath, length>0?FileMode.Append:FileMode.Create,FileAccess.Write,FileShare.ReadWrite);
             while ((read = inStream.Read(downloadBuff, 0, buffSize)) > 0)
             {
                 if (m_Abort)
@@ -250,18 +255,26 @@ public class Downloader  {
         }catch (Exception e)
         {
             Debug.LogError(e);
+            if (closeType == 0)
+                closeType = -3;
             NetWorkError("ui_connect_info14", "-3");
         }finally
         {
 
-            fw.Flush();
-            fw.Close();
-            inStream.Close();
+            if (fw != null)
+            {
+                fw.Flush();
+                fw.Close();
+            }
+            if (inStream != null)
+                inStream.Close();
             req.Abort();
             Abort();
             switch (closeType)
             {
                 case 0:
+                    if (!CheckMD5())
+                        break;
                     Debug.Log("下载完成！");
                     Loom.QueueOnMainThread(() =>
                     {
@@ -276,6 +289,19 @@ public class Downloader  {
                     break;
             }
         }
+    }
+
+    /// <summary>
+    /// 校验MD5，不一致时删除文件并报错；没有给出MD5时不校验
+    /// </summary>
+    bool CheckMD5()
+    {
+        if (string.IsNullOrEmpty(m_MD5) || FileTool.CheckFileMD5(File.ReadAllBytes(m_SavePath), m_MD5))
+            return true;
+        Debug.LogErrorFormat("MD5校验失败: {0}", m_SavePath);
+        FileTool.DeleteFile(m_SavePath);
+        NetWorkError("ui_connect_info14", "-5");
+        return false;
     }
 
     void NetWorkError(string tipKey,string tag)

@@ -107,6 +107,9 @@ public class EnhanceScrollView : MonoBehaviour
        
         //公差
         int num = listEnhanceItems.Count;
+        // With no items there is nothing to lay out or centre.
+        if (num == 0)
+            return;
        // Curve step per item is 1/num rounded to four decimals: 3 items give 0.3333, and 5 give
        // 0.2.
        dFactor = Mathf.RoundToInt((1f / num) * 10000f) * 0.0001f;

@@ -38,10 +38,10 @@ public class FileTool
                 // its folder exists.
                 CreateFolder(t.DirectoryName);
             }
-            Stream sw = t.Create();
-            sw.Write(bytes, 0, bytes.Length);
-            sw.Dispose();
-            sw.Close();
+            using (Stream sw = t.Create())
+            {
+                sw.Write(bytes, 0, bytes.Length);
+            }
         }
         catch (Exception e)
         {
@@ -76,16 +76,17 @@ public class FileTool
                 }
                 return null;
             }
-            Stream streamReader = t.OpenRead();
-            // The cast to int limits this to files under 2 GB.
-            int length = (int)streamReader.Length;
-            byte[] data = new byte[length];
-            // The return value of Read is ignored; the buffer is assumed to be filled in one call.
-            streamReader.Read(data, 0, length);
-            streamReader.Close();
-            return data;
+            using (Stream streamReader = t.OpenRead())
+            {
+                // The cast to int limits this to files under 2 GB.
+                int length = (int)streamReader.Length;
+                byte[] data = new byte[length];
+                // The return value of Read is ignored; the buffer is assumed to be filled in one call.
+                streamReader.Read(data, 0, length);
+                return data;
+            }
         }
-        catch (FileNotFoundException e)
+        catch (IOException e)
         {
             Debug.LogError("Load File Error : " + e.Message);
             return null;   
@@ -202,9 +203,8 @@ public class FileTool
                 string file = files[i];
                 bool is_copy = true;
                 exclude_file_extension.ForEach((extension) => {
-                    // The match is a substring anywhere in the full path, not a true suffix test.
-                    // For example, ".png" also excludes "a.png.meta".
-                    if (file.IndexOf(extension) != -1)
+                    // A true suffix test: ".png" excludes "a.png" but not "a.png.meta".
+                    if (file.EndsWith(extension))
                     {
                         is_copy = false;
                     }

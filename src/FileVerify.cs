@@ -74,7 +74,14 @@ public class FileVerify : MonoBehaviour
         FileVerifyData result = null;
         if (fileBytes != null)
         {
-            result = JsonConvert.DeserializeObject<FileVerifyData>(Encoding.Default.GetString(fileBytes));
+            try
+            {
+                result = JsonConvert.DeserializeObject<FileVerifyData>(Encoding.Default.GetString(fileBytes));
+            }
+            catch (JsonException e)
+            {
+                Debug.LogError("Load Verify File Error : " + e.Message);
+            }
         }
 
         if (result == null)

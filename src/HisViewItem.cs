@@ -26,6 +26,8 @@ public class HisViewItem : MonoBehaviour
 
     public void OnButtonClick()
     {
+        if (gs == null)
+            return;
         pop_view.Content(gs);
         pop_view.gameObject.SetActive(true);
     }
@@ -33,6 +35,8 @@ public class HisViewItem : MonoBehaviour
     public void Content(string text)
     {
         gs = SearchCommon.GSDQ(text);
+        if (gs == null)
+            return;
         title.text = gs.title;
         // Replaces the two-character sequence backslash-n with a space, not a real newline,
         // because of the verbatim string.

@@ -41,9 +41,10 @@ public static class SearchCommon
         string returnData = Encoding.UTF8.GetString(HttpHelper.GetBytes(url, new Dictionary<string, string>(), heads));
         Debug.Log(returnData);
 
-        // Only the first element of data is used, so a reply with an empty or missing data array
-        // fails here.
+        // Only the first element of data is used; an idiom the service does not know gives null.
         cydgResponese cydg = JsonConvert.DeserializeObject<cydgResponese>(returnData);
+        if (cydg.data == null || cydg.data.Length == 0)
+            return null;
         Debug.Log(cydg.data[0].chuchu);
 
         return cydg.data[0];
@@ -81,6 +82,8 @@ public static class SearchCommon
         Debug.Log(returnData);
 
         cyzdResponese cydg = JsonConvert.DeserializeObject<cyzdResponese>(returnData);
+        if (cydg.data == null)
+            return null;
         Debug.Log(cydg.data.pinyin);
 
         return cydg.data;
@@ -102,8 +105,10 @@ public static class SearchCommon
         public string pinyin;
         public string chengyujs;
         /// <summary>
-        /// The trailing underscore keeps the field name distinct from the C# keyword "from".
+        /// The trailing underscore keeps the field name distinct from the C# keyword "from"; the
+        /// JSON key is "from".
         /// </summary>
+        [JsonProperty("from")]
         public string from_;
         public string example;
         public string yufa;
@@ -124,6 +129,8 @@ public static class SearchCommon
         Debug.Log(returnData);
 
         gsdqResponese cydg = JsonConvert.DeserializeObject<gsdqResponese>(returnData);
+        if (cydg.data == null || cydg.data.Length == 0)
+            return null;
         Debug.Log(cydg.data[0].content);
 
         return cydg.data[0];

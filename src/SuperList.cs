@@ -142,6 +142,10 @@ public class SuperList : MonoBehaviour
         {
             m_Scroll = transform.GetComponent<ScrollRect>();
             m_Content = m_Scroll.content.gameObject;
+            if (ItemObject == null)
+            {
+                m_ItemObject = Resources.Load<GameObject>(m_ItemPath);
+            }
             m_ItemRect = ItemObject.GetComponent<RectTransform>();
             m_ItemSize = m_ItemRect.sizeDelta;
             m_ContentRect = m_Content.GetComponent<RectTransform>();
@@ -154,16 +158,20 @@ public class SuperList : MonoBehaviour
         CreatItem(m_CacheNum);
         SetContentHeight();
         // With no data every pooled view is left hidden and the list reports it is not
-        // initialised.
-        if (m_ListData.Count <= 0) return false;
+        // initialised; scrolling is back on for data added later.
+        if (m_ListData.Count <= 0)
+        {
+            m_Scroll.enabled = true;
+            return false;
+        }
         if (moveToBottom) //资料库需求，滚轮直接滚到底部
         {
             MoveToBottom();
         }
         else
         {
-            // Assumes the pool holds at least CacheNum views; the first views get the first
-            // indexes and the rest are hidden.
+            // The pool holds CacheNum views; the first views get the first indexes and the rest are
+            // hidden, keeping their place as index for data added later.
             for (int i = 0; i < m_CacheNum; i++)
             {
                 if (i < m_ListData.Count)
@@ -175,6 +183,7 @@ public class SuperList : MonoBehaviour
                     var superItem = m_ItemObjs[i].GetComponent<SuperItem>();
                     superItem.wasSetData = false;
                     superItem.SetActiveStatus(false);
+                    superItem.SetIndex(i);
                 }
             }
         }
@@ -210,6 +219,7 @@ public class SuperList : MonoBehaviour
     {
         AddData(data);
         SetContentHeight();
+        ArrangeSpareItems();
     }
 
     public void AddDataDynamic<T>(List<T> data)
@@ -220,6 +230,22 @@ public class SuperList : MonoBehaviour
         }
 
         SetContentHeight();
+        ArrangeSpareItems();
+    }
+
+    /// <summary>
+    /// 显示缓存中刚有数据的空闲Item
+    /// </summary>
+    private void ArrangeSpareItems()
+    {
+        foreach (var ob in m_ItemObjs)
+        {
+            var superItem = ob.GetComponent<SuperItem>();
+            if (!superItem.wasSetData && superItem.Index < m_ListData.Count)
+            {
+                Arrange(superItem.Index, ob);
+            }
+        }
     }
 
     private void SetContentHeight()
@@ -348,8 +374,14 @@ public class SuperList : MonoBehaviour
         }
         else
         {
-            // A full pool is reused and hidden instead of being rebuilt; a partly filled pool is
-            // topped up by num more views.
+            // Views past CacheNum, left from a larger CacheNum, are destroyed. A full pool is
+            // reused and hidden instead of being rebuilt, each view indexed by its place; a partly
+            // filled pool is topped up by num more views, up to CacheNum.
+            while (m_ItemObjs.Count > m_CacheNum)
+            {
+                Destroy(m_ItemObjs[m_ItemObjs.Count - 1]);
+                m_ItemObjs.RemoveAt(m_ItemObjs.Count - 1);
+            }
             if (m_ItemObjs.Count == m_CacheNum)
             {
                 foreach (var ob in m_ItemObjs)
@@ -357,13 +389,14 @@ public class SuperList : MonoBehaviour
                     var superItem = ob.GetComponent<SuperItem>();
                     superItem.wasSetData = false;
                     superItem.SetActiveStatus(false);
+                    superItem.SetIndex(m_ItemObjs.IndexOf(ob));
                 }
 
                 return;
             }
         }
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < num && m_ItemObjs.Count < m_CacheNum; i++)
         {
             if (ItemObject==null)
             {
@@ -378,7 +411,7 @@ public class SuperList : MonoBehaviour
             var superItem = ob.GetComponent<SuperItem>();
             superItem.wasSetData = false;
             superItem.SetActiveStatus(false);
-            superItem.SetIndex(-1);
+            superItem.SetIndex(m_ItemObjs.Count);
 
             Button[] btns = ob.GetComponentsInChildren<Button>(true);
             foreach (var btn in btns)

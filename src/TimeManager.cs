@@ -70,9 +70,8 @@ public class TimeManager
     {
         get
         {
-            // Uses the static instance directly, so Instance must have been created first or this
-            // throws. The result is "now" in the server's zone, not the device's.
-            return DateTime.UtcNow + TimeManager.instance.CurTimeZoneInfo.BaseUtcOffset;
+            // The result is "now" in the server's zone, not the device's.
+            return DateTime.UtcNow + TimeManager.Instance.CurTimeZoneInfo.BaseUtcOffset;
         }
     }
 
@@ -104,7 +103,7 @@ public class TimeManager
         DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // The epoch is shifted by the server offset. Timestamps therefore convert to server
         // wall-clock time, and both conversions must use the same offset.
-        var refDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeManager.instance.CurTimeZoneInfo.BaseUtcOffset;
+        var refDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeManager.Instance.CurTimeZoneInfo.BaseUtcOffset;
         return refDate;
     }
 

@@ -314,7 +314,7 @@ public class TimeUtil : MonoBehaviour
             _lTime = nowTime;
             _last += elapsedTime;
             // Catches up on long frames. With rate 0.1 and 0.25s elapsed, the callback fires twice
-            // and 0.05 carries over.
+            // and 0.05 carries over. A zero rate fires once a tick.
             while (isActive && _last >= _rateTime)
             {
                 _last -= _rateTime;
@@ -322,13 +322,17 @@ public class TimeUtil : MonoBehaviour
                 _callBack();
 
                 // Zero ticks stops the timer after the first call. A positive count stops it after
-                // that many calls. The self-removal goes through the deferred queue.
+                // that many calls. The self-removal goes through the deferred queues; ids are
+                // unique, so only the list that holds the timer drops it.
                 if (_ticks == 0 || (_ticks > 0 && _ticks == _ticksElapsed))
                 {
                     isActive = false;
                     removeTime(id);
+                    removeFixedTime(id);
                     break;
                 }
+                if (_rateTime == 0)
+                    break;
             }
         }
 

@@ -266,11 +266,7 @@ public class UIEventKey
     public static readonly string EquipmentBoxSelectChanged = "EquipmentBoxSelectChanged";
 
     public static readonly string OnEquipmentChanged = "OnEquipmentChanged";
-    /// <summary>
-    /// Shares the value "OnEquipmentChanged" with OnEquipmentChanged, so raising either reaches
-    /// listeners of both.
-    /// </summary>
-    public static readonly string OnCampaignResetNumChanged = "OnEquipmentChanged";
+    public static readonly string OnCampaignResetNumChanged = "OnCampaignResetNumChanged";
 
 
 }

@@ -10,7 +10,8 @@ public class UrlImageLoader : MonoBehaviour
 
     /// <summary>
     /// Writes the raw download to savePath and a PNG re-encode to savePath plus the url hash code;
-    /// on a download error it writes nothing and does not touch the image.
+    /// on a download error it writes nothing and does not touch the image. The download is
+    /// disposed either way.
     /// </summary>
     public IEnumerator Load(string url, string savePath, Image image = null)
     {
@@ -39,5 +40,6 @@ public class UrlImageLoader : MonoBehaviour
                 LoggerHelper.Except(e);
             }
         }
+        downloadWWW.Dispose();
     }
 }

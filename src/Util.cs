@@ -362,7 +362,7 @@ public static class Util
         else
         {
             // Less than one minute, zero or negative shows as 1 minute.
-            double minutes = leftTime.TotalMinutes > 0 ? leftTime.TotalMinutes : 1;
+            double minutes = leftTime.TotalMinutes >= 1 ? leftTime.TotalMinutes : 1;
             result = StrUtil.GetText("prefab_title_tower21", (int) minutes);
         }
 
@@ -481,6 +481,7 @@ public static class Util
             new Rect(start_x, start_y, panel_size.x * ratio_width, panel_size.y * ratio_height), 0, 0);
         tempTexture.Apply();
         var bytes = tempTexture.EncodeToJPG();
+        UnityEngine.Object.Destroy(tempTexture);
         try
         {
             File.WriteAllBytes(folder1 + "/" + fileName, bytes);
@@ -504,6 +505,7 @@ public static class Util
         nTex.ReadPixels(new Rect(0, 0, newWidth, newHeight), 0, 0);
         nTex.Apply();
         RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rt);
         return nTex;
     }
 

@@ -152,6 +152,12 @@ public class AppTests : EngineTest, IClassFixture<IdiomApiFixture>
         Assert.Equal("qu", TextOf("py_2"));
         Click("btn_dic_close");
         Assert.False(Active("PopDic"));
+
+        // The dictionary reply's "from" is the source; an idiom the services lack opens nothing.
+        Assert.Contains("左传", SearchCommon.CYZD("近在咫尺").from_);
+        Find("dic_item_0").GetComponent<DicViewItem>().text.text = "无此成语";
+        Click("dic_item_0");
+        Assert.False(Active("PopDic"));
     }
 
     [Fact]
@@ -170,6 +176,7 @@ public class AppTests : EngineTest, IClassFixture<IdiomApiFixture>
         Assert.DoesNotContain("\n", TextOf("his_pop_content"));
         Click("btn_his_close");
         Assert.False(Active("HisPop"));
+        Assert.Null(SearchCommon.GSDQ("无此成语"));
     }
 
     [Fact]

@@ -116,13 +116,26 @@ public class ListTests : EngineTest
     }
 
     [Fact]
-    public void SuperList_WithNoDataHidesEveryViewAndIsNotInitialised()
+    public void SuperList_WithNoDataHidesEveryView_DataAddedLaterShows_CacheNumChangesResizeThePool()
     {
         RectTransform content;
         var list = MakeSuperList(out content);
         list.ClearData();
         Assert.False(list.Init());
         Assert.Empty(ShownIndexes(content));
+        Assert.True(list.GetComponent<ScrollRect>().enabled);
+        list.AddDataDynamic(new List<string> { "late0", "late1" });
+        Assert.Equal(new[] { 0, 1 }, ShownIndexes(content));
+
+        list.CacheNum = 15;
+        Assert.True(list.Init());
+        Assert.Equal(15, content.GetComponentsInChildren<GridItem>(true).Length);
+        list.AddDataDynamic(Enumerable.Range(2, 10).Select(i => "late" + i).ToList());
+        Assert.Equal(Enumerable.Range(0, 12), ShownIndexes(content));
+        list.CacheNum = 5;
+        Assert.True(list.Init());
+        Assert.Equal(Enumerable.Range(0, 5), ShownIndexes(content));
+        Assert.Equal(5, content.GetComponentsInChildren<GridItem>(true).Length);
     }
 
     DeployableList MakeDeployableList(out RectTransform content)
@@ -180,6 +193,16 @@ public class ListTests : EngineTest
         Assert.Equal(-1, list.CurrentUnfoldItemIndex);
         Assert.Empty(RowsY(content, false));
         Assert.Equal(new[] { -10f, -120f, -230f }, RowsY(content, true));
+
+        // New child data while unfolded folds the parent back, leaving no gap.
+        list.Unfold(1);
+        Frames(60);
+        list.AddChildItemData(1, "c2");
+        Frames(40);
+        Assert.Equal(-1, list.CurrentUnfoldItemIndex);
+        Assert.Empty(RowsY(content, false));
+        Assert.Equal(new[] { -10f, -120f, -230f }, RowsY(content, true));
+        Assert.Equal(330, content.sizeDelta.y);
 
         list.Unfold(0);
         Assert.False(list.InAnimation);
@@ -240,6 +263,9 @@ public class ListTests : EngineTest
         Frames(15);
         Assert.Same(items[3], view.GetCurCenterItem());
         Assert.Equal(25f, items[3].transform.localPosition.x, 3);
+
+        view.Init(new List<string>());
+        Assert.Empty(view.listEnhanceItems);
     }
 
     [Fact]

@@ -52,7 +52,8 @@ public class NetworkTests : EngineTest
             var threads = new List<int>();
             manager.onStepComplete = () => { steps++; threads.Add(Thread.CurrentThread.ManagedThreadId); };
             manager.onAllComplete = () => all++;
-            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("a.bin", "", 0), new DownloadDataInfo("b.bin", "", 0) });
+            // The resumed file is checked against its MD5; b.bin names none.
+            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("a.bin", FileTool.GetFileMD5(Files["a.bin"]), 0), new DownloadDataInfo("b.bin", "", 0) });
             manager.StartDownload();
             Assert.True(EngineHost.RunUntil(() => all > 0));
             Frames(5);
@@ -61,6 +62,7 @@ public class NetworkTests : EngineTest
             Assert.Equal(1, all);
             Assert.All(threads, t => Assert.Equal(mainThread, t));
             Assert.False(manager.IsDownloading);
+            Assert.Equal("", manager.CurrentDownloadFileName);
             Assert.Equal(Files["a.bin"], File.ReadAllBytes(Path.Combine(cache, "a.bin.downloadtemp")));
             Assert.Equal(Files["b.bin"], File.ReadAllBytes(Path.Combine(cache, "b.bin.downloadtemp")));
             Assert.Contains(cdn.Requests, r => r == "GET /a.bin bytes=1000-2999");
@@ -83,6 +85,37 @@ public class NetworkTests : EngineTest
             Assert.Equal(0, steps);
             Assert.Equal(2, manager.DownloadResidueNum);
             Assert.DoesNotContain(cdn.Requests, r => r.Contains("b.bin"));
+        }
+    }
+
+    [Fact]
+    public void DownloadManager_AFailedGetOrAWrongMd5IsAnErrorAndNoStep()
+    {
+        // HEAD answers, GET fails.
+        using (var cdn = new LocalServer(ctx => { if (ctx.Request.HttpMethod == "GET") LocalServer.Send(ctx, new byte[0], 500); else Cdn(ctx); }))
+        {
+            var manager = DownloadManager.Instance;
+            manager.m_CDN = cdn.Url.TrimEnd('/');
+            int steps = 0;
+            manager.onStepComplete = () => steps++;
+            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("a.bin", "", 0) });
+            manager.StartDownload();
+            Assert.True(EngineHost.RunUntil(() => Logs.Any(l => l.Contains("500"))));
+            EngineHost.RunUntil(() => false, seconds: 0.5);
+            Assert.Equal(0, steps);
+        }
+        using (var cdn = new LocalServer(Cdn))
+        {
+            var manager = DownloadManager.Instance;
+            manager.m_CDN = cdn.Url.TrimEnd('/');
+            int steps = 0;
+            manager.onStepComplete = () => steps++;
+            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("b.bin", FileTool.GetFileMD5(Files["a.bin"]), 0) });
+            manager.StartDownload();
+            Assert.True(EngineHost.RunUntil(() => Logs.Any(l => l.Contains("MD5"))));
+            EngineHost.RunUntil(() => false, seconds: 0.5);
+            Assert.Equal(0, steps);
+            Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "DownloadTemp", "b.bin.downloadtemp")));
         }
     }
 
@@ -131,6 +164,13 @@ public class NetworkTests : EngineTest
             Assert.Equal(new[] { "0/0/GET/马到成功", "-2/0/True", "7/2/POST/一帆 风顺" }, results);
             Assert.Equal(1, over);
         }
+    }
+
+    [Fact]
+    public void UIEventKey_EachEventHasItsOwnName()
+    {
+        var names = typeof(UIEventKey).GetFields().Select(f => (string)f.GetValue(null)).ToList();
+        Assert.Equal(names.Count, names.Distinct().Count());
     }
 
     [Fact]

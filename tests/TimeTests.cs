@@ -1,4 +1,7 @@
 using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -20,12 +23,13 @@ public class TimeTests : EngineTest
     {
         new GameObject("time").AddComponent<TimeUtil>();
         EngineHost.Frame(0.02f);
-        int delay = 0, counted = 0, caughtUp = 0, removed = 0, immediate = 0;
+        int delay = 0, counted = 0, caughtUp = 0, removed = 0, immediate = 0, everyTick = 0;
         TimeUtil.addDelayTime(0.03f, () => delay++);
         TimeUtil.addIntervalTime(0.01f, 3, () => counted++);
         var catchUpId = TimeUtil.addIntervalTime(0.05f, () => caughtUp++);
         var removedId = TimeUtil.addIntervalTime(0.01f, () => removed++);
         var immediateId = TimeUtil.addDelayTime(10f, () => immediate++);
+        TimeUtil.addIntervalTime(0, 3, () => everyTick++);
 
         // A timer never fires in the frame that added it.
         Thread.Sleep(60);
@@ -39,6 +43,8 @@ public class TimeTests : EngineTest
         Assert.Equal(1, delay);
         Assert.Equal(3, counted);
         Assert.True(removed > 0);
+        // A zero rate fires once a frame.
+        Assert.Equal(1, everyTick);
 
         Assert.False(TimeUtil.checkExecute(removedId));
         TimeUtil.removeTime(removedId);
@@ -62,7 +68,7 @@ public class TimeTests : EngineTest
     {
         new GameObject("time").AddComponent<TimeUtil>();
         int fired = 0;
-        TimeUtil.addDelayFixedTime(0.03f, () => fired++);
+        var id = TimeUtil.addDelayFixedTime(0.03f, () => fired++);
         // Frames too short for a FixedUpdate leave the fixed timer alone.
         RealFrames(4, 15, 0.001f);
         Assert.Equal(0, fired);
@@ -70,6 +76,9 @@ public class TimeTests : EngineTest
         Assert.Equal(1, fired);
         RealFrames(3, 40, 0.02f);
         Assert.Equal(1, fired);
+        // The fired one-shot leaves the fixed list.
+        var fixedTimers = (IList)typeof(TimeUtil).GetField("_fixedtimers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.DoesNotContain(id, fixedTimers.Cast<object>().Select(t => (int)t.GetType().GetField("id").GetValue(t)));
     }
 
     // 2024-03-10 10:00:00 at UTC+8.
@@ -85,6 +94,9 @@ public class TimeTests : EngineTest
     [Fact]
     public void TimeManager_FollowsTheServerInItsZone()
     {
+        // Conversions need no earlier call to Instance.
+        TimeManager.ClearAll();
+        Assert.Equal(new DateTime(1970, 1, 1), TimeManager.Timestamp2DateTime(0));
         var tm = ServerAt(Stamp);
         Assert.InRange(tm.NowIntServer, Stamp, Stamp + 2);
         Assert.Equal(new DateTime(2024, 3, 10), tm.Today);

@@ -89,6 +89,7 @@ namespace UnityEngine
 
         RenderTexture(int width, int height) { m_Bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb); }
         public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height); }
+        public static void ReleaseTemporary(RenderTexture temp) { temp.m_Bitmap.Dispose(); }
     }
 
     public static class Graphics

@@ -72,7 +72,7 @@ public class IdiomApiServer
             case "/chengyu/query":
                 reply = e == null ? NotFound() : Ok(new
                 {
-                    head = e.word.Substring(0, 1), e.pinyin, chengyujs = e.meaning, from_ = e.source, e.example,
+                    head = e.word.Substring(0, 1), e.pinyin, chengyujs = e.meaning, @from = e.source, e.example,
                     tongyi = new string[0], fanyi = new string[0]
                 });
                 break;
