@@ -25,8 +25,6 @@ public class UrlImageLoader : MonoBehaviour
                 File.WriteAllBytes(savePath, bytes);
 
                 Texture2D tex = downloadWWW.texture;
-                // The texture is read before Dispose; after Dispose only tex is used.
-                downloadWWW.Dispose();
                 byte[] itemBGBytes = tex.EncodeToPNG();
                 File.WriteAllBytes(savePath + (url.GetHashCode()).ToString(), itemBGBytes);
 
