@@ -150,7 +150,7 @@ public class DeployableList : MonoBehaviour
             m_CurrentUnfoldItemIndex = index;
             sequence.OnComplete(() =>
             {
-                var sequence1 = DOTween.Sequence();
+                var unfoldSequence = DOTween.Sequence();
 
                 var maxItemAnimationTime = 0f;
 
@@ -160,11 +160,11 @@ public class DeployableList : MonoBehaviour
 
                 // The focus duration is returned through the ref. Children are inserted at that
                 // offset so they start moving after the scroll ends.
-                sequence1.Append(FocusParentItem(index, ref maxItemAnimationTime));
+                unfoldSequence.Append(FocusParentItem(index, ref maxItemAnimationTime));
                 var reSetParentItemPosTween = ReSetParentItemPos(index + 1);
                 if (reSetParentItemPosTween != null)
                 {
-                    sequence1.Append(reSetParentItemPosTween);
+                    unfoldSequence.Append(reSetParentItemPosTween);
                 }
 
                 for (int i = 0; i < m_ChildItemData[index].Count; i++)
@@ -178,10 +178,10 @@ public class DeployableList : MonoBehaviour
                     childItemObj.transform.localPosition = startPos;
                     var tween = GetTween(childItemObj.transform as RectTransform, GetChildItemPosition(index, i),
                         GetChildItemAnimationTime(i));
-                    sequence1.Insert(maxItemAnimationTime, tween);
+                    unfoldSequence.Insert(maxItemAnimationTime, tween);
                 }
-                sequence1.Play().SetAutoKill();
-                sequence1.OnComplete(() =>
+                unfoldSequence.Play().SetAutoKill();
+                unfoldSequence.OnComplete(() =>
                 {
                     InAnimation = false;
                     m_ScrollRect.enabled = !InAnimation;

@@ -289,11 +289,11 @@ public class EnhanceScrollView : MonoBehaviour
             mCurrentDuration = lerpDuration;
         }
 
-        float factor1 = mCurrentDuration / lerpDuration;
-        float curValue1 = Mathf.Lerp(originHorizontalValue, curHorizontalValue, factor1);
+        float percent = mCurrentDuration / lerpDuration;
+        float curValue = Mathf.Lerp(originHorizontalValue, curHorizontalValue, percent);
 
         //更新外观
-        UpdateEnhanceScrollView(curValue1);
+        UpdateEnhanceScrollView(curValue);
 
         if (mCurrentDuration >= lerpDuration)
         {
@@ -400,8 +400,8 @@ public class EnhanceScrollView : MonoBehaviour
         curCenterItem = selectItem;
 
         //是否点击中心右侧
-        float positionCenterValue1 = positionCurve.Evaluate(0.5f);
-        float center = positionCenterValue1 * totalHorizontalWidth;
+        float positionCenterValue = positionCurve.Evaluate(0.5f);
+        float center = positionCenterValue * totalHorizontalWidth;
         bool isLeft = false;
         // An item right of the curve's middle is reached by lowering the value, which slides items
         // left. Two steps at dFactor 0.2 give d = -0.4.

@@ -17,8 +17,8 @@ public class PicViewItem : MonoBehaviour
     {
 
         //看图猜成语
-        var spjales = SearchCommon.KTCCY();
-        StartCoroutine(UnityWebRequestGetData(spjales));
+        var puzzle = SearchCommon.KTCCY();
+        StartCoroutine(UnityWebRequestGetData(puzzle));
     }
 
     IEnumerator UnityWebRequestGetData(SearchCommon.ktccyStruct t)

@@ -33,11 +33,11 @@ public class PreLoadingView : MonoBehaviour
         {
             cur += Time.deltaTime;
             //目标->完成的百分值
-            float tag = cur / time * 1.0f;
+            float progress = cur / time * 1.0f;
 
-            slider.value = tag;
+            slider.value = progress;
 
-            pt.text = (System.Math.Floor(tag * 100)).ToString() + "%";
+            pt.text = (System.Math.Floor(progress * 100)).ToString() + "%";
             return;
         }
         // on stops the pages from being activated again on later frames.

@@ -81,12 +81,12 @@ public static class SearchCommon
         string returnData = Encoding.UTF8.GetString(HttpHelper.GetBytes(url, new Dictionary<string, string>(), heads));
         Debug.Log(returnData);
 
-        cyzdResponese cydg = JsonConvert.DeserializeObject<cyzdResponese>(returnData);
-        if (cydg.data == null)
+        cyzdResponese cyzd = JsonConvert.DeserializeObject<cyzdResponese>(returnData);
+        if (cyzd.data == null)
             return null;
-        Debug.Log(cydg.data.pinyin);
+        Debug.Log(cyzd.data.pinyin);
 
-        return cydg.data;
+        return cyzd.data;
     }
     public class cyzdResponese
     {
@@ -128,12 +128,12 @@ public static class SearchCommon
         string returnData = Encoding.UTF8.GetString(HttpHelper.GetBytes(url, new Dictionary<string, string>(), heads));
         Debug.Log(returnData);
 
-        gsdqResponese cydg = JsonConvert.DeserializeObject<gsdqResponese>(returnData);
-        if (cydg.data == null || cydg.data.Length == 0)
+        gsdqResponese gsdq = JsonConvert.DeserializeObject<gsdqResponese>(returnData);
+        if (gsdq.data == null || gsdq.data.Length == 0)
             return null;
-        Debug.Log(cydg.data[0].content);
+        Debug.Log(gsdq.data[0].content);
 
-        return cydg.data[0];
+        return gsdq.data[0];
     }
     public class gsdqResponese
     {
@@ -160,10 +160,10 @@ public static class SearchCommon
         string returnData = Encoding.UTF8.GetString(HttpHelper.GetBytes(url, new Dictionary<string, string>(), heads));
         Debug.Log(returnData);
 
-        ktccyResponese cydg = JsonConvert.DeserializeObject<ktccyResponese>(returnData);
-        Debug.Log(cydg.data.pic);
+        ktccyResponese ktccy = JsonConvert.DeserializeObject<ktccyResponese>(returnData);
+        Debug.Log(ktccy.data.pic);
 
-        return cydg.data;
+        return ktccy.data;
     }
     public class ktccyResponese
     {

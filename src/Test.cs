@@ -26,8 +26,8 @@ public class Test : MonoBehaviour
         SearchCommon.GSDQ("破釜沉舟");
 
         //看图猜成语
-        var spjales = SearchCommon.KTCCY();
-        StartCoroutine(UnityWebRequestGetData(spjales));
+        var puzzle = SearchCommon.KTCCY();
+        StartCoroutine(UnityWebRequestGetData(puzzle));
     }
 
     /// <summary>

@@ -279,8 +279,8 @@ public class TimeUtil : MonoBehaviour
         private float _rateTime;
         private int _ticks;
         private int _ticksElapsed;
-        private float _last;
-        private float _lTime;
+        private float _accumulated;
+        private float _lastTime;
         private Action _callBack;
         private int _startFrameNum;
 
@@ -292,8 +292,8 @@ public class TimeUtil : MonoBehaviour
             _ticks = ticks < 0 ? 0 : ticks;
             _callBack = callback;
             // The first interval is measured from the moment the timer was created.
-            _lTime = Time.realtimeSinceStartup;
-            _last = 0;
+            _lastTime = Time.realtimeSinceStartup;
+            _accumulated = 0;
             _ticksElapsed = 0;
             isActive = true;
             _startFrameNum = frameNum;
@@ -310,14 +310,14 @@ public class TimeUtil : MonoBehaviour
         public void tick()
         {
             var nowTime = Time.realtimeSinceStartup;
-            var elapsedTime = nowTime - _lTime;
-            _lTime = nowTime;
-            _last += elapsedTime;
+            var elapsedTime = nowTime - _lastTime;
+            _lastTime = nowTime;
+            _accumulated += elapsedTime;
             // Catches up on long frames. With rate 0.1 and 0.25s elapsed, the callback fires twice
             // and 0.05 carries over. A zero rate fires once a tick.
-            while (isActive && _last >= _rateTime)
+            while (isActive && _accumulated >= _rateTime)
             {
-                _last -= _rateTime;
+                _accumulated -= _rateTime;
                 _ticksElapsed++;
                 _callBack();
 

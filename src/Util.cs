@@ -468,13 +468,13 @@ public static class Util
         int start_y = (int) (Screen.height * y + panel_pos.y * ratio_height);
 
         int lastSplashPos = img_path.LastIndexOf('/');
-        string folder1 = img_path.Substring(0, lastSplashPos);
+        string folder = img_path.Substring(0, lastSplashPos);
         // fileName keeps its leading '/', so the saved path has a double slash.
         string fileName = img_path.Substring(lastSplashPos);
 
-        if (!Directory.Exists(folder1))
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(folder1);
+            Directory.CreateDirectory(folder);
         }
 
         tempTexture.ReadPixels(
@@ -484,11 +484,11 @@ public static class Util
         UnityEngine.Object.Destroy(tempTexture);
         try
         {
-            File.WriteAllBytes(folder1 + "/" + fileName, bytes);
+            File.WriteAllBytes(folder + "/" + fileName, bytes);
         }
-        catch (Exception e1)
+        catch (Exception e)
         {
-            Debug.Log(e1);
+            Debug.Log(e);
         }
     }
 
