@@ -97,8 +97,7 @@ public class DeployableList : MonoBehaviour
     public void Init()
     {
         m_ScrollRect.content.transform.localPosition = Vector3.zero;
-        // Each pass removes index 0 and i stays at 0, so the loop runs until no child rows remain.
-        for (var i = 0; i < m_ChildItemObjects.Count; i--, i++)
+        while (m_ChildItemObjects.Count > 0)
             RemoveItemObject(0, m_ChildItemCache, m_ChildItemObjects);
         RemoveAllParentObject();
         var unfoldIndex = m_CurrentUnfoldItemIndex;
@@ -351,8 +350,8 @@ public class DeployableList : MonoBehaviour
     /// 将激活列表的全部Parent Remove
     private void RemoveAllParentObject()
     {
-        for (var i = 0; i < m_ParentItemObjects.Count; i--, i++)
-            RemoveParentObject(i);
+        while (m_ParentItemObjects.Count > 0)
+            RemoveParentObject(0);
     }
 
     /// <summary>将激活列表的对应Parent Remove</summary>
@@ -371,12 +370,11 @@ public class DeployableList : MonoBehaviour
         // rows, whatever their order.
         for (var i = 0; i < m_ChildItemObjects.Count; i++)
         {
-            var temp = i;
             // Reads the unfolded index, so it must run before PackUp clears it.
             var endPos = m_ParentItemObjects[m_CurrentUnfoldItemIndex].transform.localPosition;
             endPos.y -= m_ChildZeroPositionOffset;
             var itemAnimationTime = GetChildItemAnimationTime(i);
-            var tween = GetTween(m_ChildItemObjects[temp].transform as RectTransform, endPos, itemAnimationTime);
+            var tween = GetTween(m_ChildItemObjects[i].transform as RectTransform, endPos, itemAnimationTime);
             sequence.InsertCallback(itemAnimationTime, () =>
                 {
                     RemoveItemObject(0, m_ChildItemCache, m_ChildItemObjects);

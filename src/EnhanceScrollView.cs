@@ -421,8 +421,7 @@ public class EnhanceScrollView : MonoBehaviour
             d = dFactor * moveFactorCount;
         }
 
-        float originFloat = curHorizontalValue;
-        LerpTweenToTarget(originFloat, curHorizontalValue + d, needTween);
+        LerpTweenToTarget(curHorizontalValue, curHorizontalValue + d, needTween);
     }
     /// <summary>
     /// 外界设置居中显示的item, 带补间

@@ -48,8 +48,6 @@ public class HttpManager : MonoSingleton<HttpManager>{
 
     public IEnumerator Process<T>(ServerCommand c, CommandCallback<T> callback) where T : class
     {
-
-        int requestQueueNum = request_actions.Count;
         HttpRequest request = request_actions.Peek();
         WWW www;
         do

@@ -35,9 +35,7 @@ public class PicViewItem : MonoBehaviour
             {
                 // Assumes the image is at least 390x260 pixels.
                 int width = 390, height = 260;
-                Texture2D tempTexture = new Texture2D(width, height);
-                Sprite tempSprite = Sprite.Create(DownloadHandlerTexture.GetContent(uwr), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
-                pic.sprite = tempSprite;
+                pic.sprite = Sprite.Create(DownloadHandlerTexture.GetContent(uwr), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
                 // The answer needs at least texts.Count characters; a four-slot layout needs a
                 // four-character idiom.
                 for (var i = 0; i < texts.Count; i++)

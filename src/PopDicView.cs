@@ -37,7 +37,7 @@ public class PopDicView : MonoBehaviour
         var pyst = zd.pinyin.Split(' ');
         for (var i = 0; i < pys.Count; i++)
         {
-            pys[i].text = pyst[i].ToString();
+            pys[i].text = pyst[i];
         }
         // dg.chengyu needs at least wzs.Count characters.
         for (var i = 0; i < wzs.Count; i++)

@@ -33,7 +33,7 @@ public class PreLoadingView : MonoBehaviour
         {
             cur += Time.deltaTime;
             //目标->完成的百分值
-            float progress = cur / time * 1.0f;
+            float progress = cur / time;
 
             slider.value = progress;
 

@@ -49,9 +49,7 @@ public class Test : MonoBehaviour
                 // The sprite rectangle assumes the picture is at least 390x260, because
                 // Sprite.Create rejects a rect larger than the texture.
                 int width = 390, height = 260;
-                Texture2D tempTexture = new Texture2D(width, height);
-                Sprite tempSprite = Sprite.Create(DownloadHandlerTexture.GetContent(uwr), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
-                pic.sprite = tempSprite;
+                pic.sprite = Sprite.Create(DownloadHandlerTexture.GetContent(uwr), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
                 text.text = t.answer;
 
 

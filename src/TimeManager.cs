@@ -100,7 +100,6 @@ public class TimeManager
     /// <returns></returns>
     public static DateTime GetStartDate()
     {
-        DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
         // The epoch is shifted by the server offset. Timestamps therefore convert to server
         // wall-clock time, and both conversions must use the same offset.
         var refDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc) + TimeManager.Instance.CurTimeZoneInfo.BaseUtcOffset;

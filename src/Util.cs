@@ -91,8 +91,7 @@ public static class Util
 
     public static string NumberFormat(float number)
     {
-        string thousand = number.ToString();
-        return thousand;
+        return number.ToString();
     }
 
     /// <summary>
