@@ -384,12 +384,12 @@ public class SuperList : MonoBehaviour
             }
             if (m_ItemObjs.Count == m_CacheNum)
             {
-                foreach (var ob in m_ItemObjs)
+                for (int i = 0; i < m_ItemObjs.Count; i++)
                 {
-                    var superItem = ob.GetComponent<SuperItem>();
+                    var superItem = m_ItemObjs[i].GetComponent<SuperItem>();
                     superItem.wasSetData = false;
                     superItem.SetActiveStatus(false);
-                    superItem.SetIndex(m_ItemObjs.IndexOf(ob));
+                    superItem.SetIndex(i);
                 }
 
                 return;
