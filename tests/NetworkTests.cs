@@ -91,32 +91,25 @@ public class NetworkTests : EngineTest
     [Fact]
     public void DownloadManager_AFailedGetOrAWrongMd5IsAnErrorAndNoStep()
     {
+        void DownloadLogsAndMakesNoStep(LocalServer cdn, DownloadDataInfo info, string logged)
+        {
+            var manager = DownloadManager.Instance;
+            manager.m_CDN = cdn.Url.TrimEnd('/');
+            int steps = 0;
+            manager.onStepComplete = () => steps++;
+            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { info });
+            manager.StartDownload();
+            Assert.True(EngineHost.RunUntil(() => Logs.Any(l => l.Contains(logged))));
+            EngineHost.RunUntil(() => false, seconds: 0.5);
+            Assert.Equal(0, steps);
+        }
+
         // HEAD answers, GET fails.
         using (var cdn = new LocalServer(ctx => { if (ctx.Request.HttpMethod == "GET") LocalServer.Send(ctx, new byte[0], 500); else Cdn(ctx); }))
-        {
-            var manager = DownloadManager.Instance;
-            manager.m_CDN = cdn.Url.TrimEnd('/');
-            int steps = 0;
-            manager.onStepComplete = () => steps++;
-            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("a.bin", "", 0) });
-            manager.StartDownload();
-            Assert.True(EngineHost.RunUntil(() => Logs.Any(l => l.Contains("500"))));
-            EngineHost.RunUntil(() => false, seconds: 0.5);
-            Assert.Equal(0, steps);
-        }
+            DownloadLogsAndMakesNoStep(cdn, new DownloadDataInfo("a.bin", "", 0), "500");
         using (var cdn = new LocalServer(Cdn))
-        {
-            var manager = DownloadManager.Instance;
-            manager.m_CDN = cdn.Url.TrimEnd('/');
-            int steps = 0;
-            manager.onStepComplete = () => steps++;
-            manager.InitializeDownloadQuene(new List<DownloadDataInfo> { new DownloadDataInfo("b.bin", FileTool.GetFileMD5(Files["a.bin"]), 0) });
-            manager.StartDownload();
-            Assert.True(EngineHost.RunUntil(() => Logs.Any(l => l.Contains("MD5"))));
-            EngineHost.RunUntil(() => false, seconds: 0.5);
-            Assert.Equal(0, steps);
-            Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "DownloadTemp", "b.bin.downloadtemp")));
-        }
+            DownloadLogsAndMakesNoStep(cdn, new DownloadDataInfo("b.bin", FileTool.GetFileMD5(Files["a.bin"]), 0), "MD5");
+        Assert.False(File.Exists(Path.Combine(Application.temporaryCachePath, "DownloadTemp", "b.bin.downloadtemp")));
     }
 
     static string Reply(HttpListenerContext ctx)
